@@ -6,8 +6,6 @@ using Dalmevan.Sauce;
 using Lean.Touch;
 using UnityEngine.UI;
 using Dalmevan.Sauce.Internal.Ads;
-using Dalmevan.Sauce.Internal.Story;
-using ExtremeSkins.Scripts;
 using Dalmevan.Sauce.Internal.Specifics;
 using System;
 
@@ -176,6 +174,13 @@ namespace OriginalGame
 
             if (smallBonus && currentSmallTime>=60)
                 DeactivatSmallBonus();
+
+            // The golden bonus is offered every 60 s while a rewarded video can pay it.
+            if (!GoldenBonus.activeSelf && Time.time >= goldenBonusTime + 60 && DalmevanSauce.IsRewardedVideoAvailable())
+            {
+                goldenBonusTime = Time.time;
+                GoldenBonus.SetActive(true);
+            }
         }
 
         public void FingerTap()
@@ -318,11 +323,7 @@ namespace OriginalGame
                             // down neighbours.
                             if (hiddenBonusGiven < TrueBonus && Physics.Raycast(hit.transform.position, hit.transform.up, out neighbourHit, 1))
                             {
-                                // The second operand tests the tag of the original hit cube, not
-                                // the neighbour. When the tapped cube is a CoreCube, any collider
-                                // the ray reaches passes, and its GetComponent<Cube>() may return
-                                // null.
-                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || hit.transform.gameObject.CompareTag("CoreCube"))
+                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || neighbourHit.transform.gameObject.CompareTag("CoreCube"))
                                 {
                                     Cube secondCube = neighbourHit.transform.GetComponent<Cube>();
                                     // Only the first five extra hits pass true to Hit; later
@@ -333,7 +334,7 @@ namespace OriginalGame
                             }
                             if (hiddenBonusGiven < TrueBonus && Physics.Raycast(hit.transform.position, -hit.transform.up, out neighbourHit, 1))
                             {
-                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || hit.transform.gameObject.CompareTag("CoreCube"))
+                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || neighbourHit.transform.gameObject.CompareTag("CoreCube"))
                                 {
                                     Cube secondCube = neighbourHit.transform.GetComponent<Cube>();
                                     secondCube.Hit(hiddenBonusGiven < 5);
@@ -343,7 +344,7 @@ namespace OriginalGame
 
                             if (hiddenBonusGiven < TrueBonus && Physics.Raycast(hit.transform.position, hit.transform.forward, out neighbourHit, 1))
                             {
-                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || hit.transform.gameObject.CompareTag("CoreCube"))
+                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || neighbourHit.transform.gameObject.CompareTag("CoreCube"))
                                 {
                                     Cube secondCube = neighbourHit.transform.GetComponent<Cube>();
                                     secondCube.Hit(hiddenBonusGiven < 5);
@@ -353,7 +354,7 @@ namespace OriginalGame
                             }
                             if (hiddenBonusGiven < TrueBonus && Physics.Raycast(hit.transform.position, -hit.transform.forward, out neighbourHit, 1))
                             {
-                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || hit.transform.gameObject.CompareTag("CoreCube"))
+                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || neighbourHit.transform.gameObject.CompareTag("CoreCube"))
                                 {
                                     Cube secondCube = neighbourHit.transform.GetComponent<Cube>();
                                     secondCube.Hit(hiddenBonusGiven < 5);
@@ -365,7 +366,7 @@ namespace OriginalGame
 
                             if (hiddenBonusGiven < TrueBonus && Physics.Raycast(hit.transform.position, hit.transform.right, out neighbourHit, 1))
                             {
-                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || hit.transform.gameObject.CompareTag("CoreCube"))
+                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || neighbourHit.transform.gameObject.CompareTag("CoreCube"))
                                 {
                                     Cube secondCube = neighbourHit.transform.GetComponent<Cube>();
                                     secondCube.Hit(hiddenBonusGiven < 5);
@@ -375,7 +376,7 @@ namespace OriginalGame
                             }
                             if (hiddenBonusGiven < TrueBonus && Physics.Raycast(hit.transform.position, -hit.transform.right, out neighbourHit, 1))
                             {
-                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || hit.transform.gameObject.CompareTag("CoreCube"))
+                                if (neighbourHit.transform.gameObject.CompareTag("Cube") || neighbourHit.transform.gameObject.CompareTag("CoreCube"))
                                 {
                                     Cube secondCube = neighbourHit.transform.GetComponent<Cube>();
                                     secondCube.Hit(hiddenBonusGiven < 5);
@@ -393,7 +394,7 @@ namespace OriginalGame
                                 Collider[] overlaps = Physics.OverlapSphere(hit.transform.position, 5);
                                 foreach (Collider c in overlaps)
                                 {
-                                    if (c.transform.CompareTag("Cube") || hit.transform.gameObject.CompareTag("CoreCube"))
+                                    if (c.transform.CompareTag("Cube") || c.transform.gameObject.CompareTag("CoreCube"))
                                     {
                                         if (hiddenBonusGiven < TrueBonus)
                                         {
@@ -749,9 +750,6 @@ namespace OriginalGame
             // closes.
             seq.AppendInterval(1).OnComplete(() => {
                 UIManager.instance.HideLotteryUI();
-                // leveledOnChest is cleared here, before it is tested below, so the else branch
-                // (CubeDestroyed) is the one that runs.
-                leveledOnChest = false;
                 LotteryCamera.gameObject.SetActive(false);
 
                 chestMode = false;
@@ -762,6 +760,7 @@ namespace OriginalGame
 
                 if (leveledOnChest)
                 {
+                    leveledOnChest = false;
                     CubeBuilder.instance.BuildCube(GetSizeForLevel(level));
                 }
                 else
@@ -798,15 +797,13 @@ namespace OriginalGame
 
         public void HideChest()
         {
-            // leveledOnChest is cleared before it is tested, so CubeDestroyed always runs when the
-            // chest closes.
-            leveledOnChest = false;
             ChestCamera.gameObject.SetActive(false);
 
             chestMode = false;
 
             if (leveledOnChest)
             {
+                leveledOnChest = false;
                 CubeBuilder.instance.BuildCube(GetSizeForLevel(level));
             }
             else
@@ -1013,14 +1010,13 @@ namespace OriginalGame
             {
                 CubeBuilder.instance.DeleteCurrentCube();
                 CubeBuilder.instance.BuildCube(GetSizeForLevel(level));
-
-                // Coins are only added outside chest mode in this overload, and triple coins only
-                // when the video was completed.
-                if (complete)
-                    BonusManager.instance.coins += GetSizeForLevel(Level) * GetSizeForLevel(Level) * (Level + 1) * 4 * 3;
-                else
-                    BonusManager.instance.coins += GetSizeForLevel(Level) * GetSizeForLevel(Level) * (Level + 1) * 4;
             }
+
+            // Triple coins only when the video was completed.
+            if (complete)
+                BonusManager.instance.coins += GetSizeForLevel(Level) * GetSizeForLevel(Level) * (Level + 1) * 4 * 3;
+            else
+                BonusManager.instance.coins += GetSizeForLevel(Level) * GetSizeForLevel(Level) * (Level + 1) * 4;
         }
 
         void tripleReward()

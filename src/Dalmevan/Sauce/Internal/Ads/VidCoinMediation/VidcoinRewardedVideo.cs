@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Vidcoin;
-using Dalmevan.Core.Internal.AdService;
 
 namespace Dalmevan.Sauce.Internal.Ads.VidCoinMediation
 {
