@@ -60,10 +60,11 @@ namespace UnityEngine
         internal static void EndFrame() { released = false; }
     }
 
-    /// <summary>Keeps the points its transform passes through, until Clear.</summary>
+    /// <summary>Keeps the points its transform moves through, until Clear.</summary>
     public class TrailRenderer : MonoBehaviour
     {
         List<Vector3> points = new List<Vector3>();
+        Vector3 last;
 
         public int positionCount { get { return points.Count; } }
 
@@ -71,8 +72,8 @@ namespace UnityEngine
 
         void Update()
         {
-            if (points.Count == 0 || Vector3.Distance(points[points.Count - 1], transform.position) > 1e-4f)
-                points.Add(transform.position);
+            if (Vector3.Distance(last, transform.position) > 1e-4f)
+                points.Add(last = transform.position);
         }
     }
 
