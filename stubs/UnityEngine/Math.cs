@@ -118,8 +118,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
 
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -140,7 +138,5 @@ namespace UnityEngine
 
         /// <summary>An int from min (included) to max (excluded).</summary>
         public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-
-        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
     }
 }

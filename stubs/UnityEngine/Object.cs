@@ -18,13 +18,12 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return o is not null && o.Alive; }
 
         /// <summary>Copies a game object with its children and components.</summary>
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original)
         {
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
-            GameObject copy = GameObject.Copy(source, null);
-            copy.name = source.name + "(Clone)";
+            GameObject copy = GameObject.Copy(original, null);
+            copy.name = original.name + "(Clone)";
             EngineLoop.Activated(copy);
-            return original is GameObject ? copy as T : copy.GetComponent<T>();
+            return copy;
         }
 
         /// <summary>The object goes at the end of the frame.</summary>
@@ -245,8 +244,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
         }
-
-        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }

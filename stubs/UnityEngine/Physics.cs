@@ -73,7 +73,7 @@ namespace UnityEngine
                 if (collider.Intersect(origin, direction, out float distance) && distance <= maxDistance)
                 {
                     maxDistance = distance;
-                    hitInfo = new RaycastHit { collider = collider, distance = distance, point = origin + direction * distance };
+                    hitInfo = new RaycastHit { collider = collider };
                 }
             }
             return hitInfo.collider != null;
