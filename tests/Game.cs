@@ -65,6 +65,16 @@ namespace Tests
             return string.Join("\n", commands.Select(Commands.Run)).Trim();
         }
 
+        /// <summary>Starts with the first tool, after that much time away, and lets the offline check run.</summary>
+        public static void Away(TimeSpan time)
+        {
+            Reset();
+            PlayerPrefs.SetInt(BonusManager.PLAYER_PREFS_BONUS_LEVEL + 100, 1);
+            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, (DateTime.UtcNow - time).ToString());
+            Start();
+            Do("wait 1");
+        }
+
         /// <summary>Taps through the middle of the block until its core breaks.</summary>
         public static void BreakCore()
         {

@@ -168,11 +168,7 @@ namespace Tests
         [Fact]
         public void TimeAwayPaysOfflineIncomeOnceNormallyOrDoubled()
         {
-            Reset();
-            PlayerPrefs.SetInt(BonusManager.PLAYER_PREFS_BONUS_LEVEL + 100, 1);
-            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, DateTime.UtcNow.AddHours(-1).ToString());
-            Start();
-            Do("wait 1");
+            Away(TimeSpan.FromHours(1));
             Assert.Equal("1.8K", Text("RewardText"));
             Do("click RewardButton");
             Assert.Equal(1800, Coins);
@@ -181,11 +177,7 @@ namespace Tests
             Do("pause");
             Assert.True(PlayerPrefs.HasKey(PassiveGeneration.PLAYER_PREFS_LAST_ACTION));
 
-            Reset();
-            PlayerPrefs.SetInt(BonusManager.PLAYER_PREFS_BONUS_LEVEL + 100, 1);
-            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, DateTime.UtcNow.AddHours(-1).ToString());
-            Start();
-            Do("wait 1");
+            Away(TimeSpan.FromHours(1));
             int cubes = Cubes();
             Do("click SuperRewardButton", "wait 4");
             Assert.Equal(3600 + cubes - Cubes(), Coins);

@@ -75,15 +75,6 @@ namespace Tests
             Assert.Equal("86.4K", Text("RewardText"));
         }
 
-        static void Away(TimeSpan time)
-        {
-            Reset();
-            PlayerPrefs.SetInt(BonusManager.PLAYER_PREFS_BONUS_LEVEL + 100, 1);
-            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, (DateTime.UtcNow - time).ToString());
-            Start();
-            Do("wait 1");
-        }
-
         [Fact]
         public void ToolsBreakFasterEachLevelUpToTenThenByATenthOfASecond()
         {
