@@ -475,9 +475,8 @@ namespace OriginalGame
         }
 
         /// <summary>
-        /// Repeats the same unlock rules as ShowChest, but applies them to a lottery chest. It also
-        /// actually unlocks the bonus, unlike SetLotteryDisplayUnlockBonus, which only shows the
-        /// next bonus.
+        /// Unlocks the bonus that GetLotteryReward has won for a lottery chest, unlike
+        /// SetLotteryDisplayUnlockBonus, which only shows the next bonus.
         /// </summary>
         public void SetLotteryUnlockBonus(LotteryChest lotteryChest)
         {
@@ -493,38 +492,15 @@ namespace OriginalGame
             else
             {
 
+                // GetLotteryReward has already rolled this bonus's chance, so it is unlocked
+                // without a second roll.
                 BonusParameter.BonusParam bonus = BonusManager.instance.GetNextBonus();
                 if (bonus != null)
                 {
-                    if (bonus.levelMaxToUnlock == level)
-                    {
-                        if (UnityEngine.Random.Range(0, 100) < (float)cubeForLevel / ((float)GetCubeForLevel() - 1f) * 100)
-                        {
-                            currentUnlockIndex = bonus.index;
-                            Debug.Log("set bonus " + currentUnlockIndex);
-                            BonusManager.instance.UnlockBonusFromIndex(currentUnlockIndex);
-                            lotteryChest.Bonus = bonus.unlockObject;
-                        }
-
-                    }
-                    else if (bonus.levelMaxToUnlock < level)
-                    {
-                        currentUnlockIndex = bonus.index;
-                        Debug.Log("set bonus " + currentUnlockIndex);
-                        BonusManager.instance.UnlockBonusFromIndex(currentUnlockIndex);
-
-                        lotteryChest.Bonus = bonus.unlockObject;
-                    }
-                    else if (bonus.levelMinToUnlock < level)
-                    {
-                        if (UnityEngine.Random.Range(0, 100) <10)
-                        {
-                            currentUnlockIndex = bonus.index;
-                            Debug.Log("set bonus " + currentUnlockIndex);
-                            BonusManager.instance.UnlockBonusFromIndex(currentUnlockIndex);
-                            lotteryChest.Bonus = bonus.unlockObject;
-                        }
-                    }
+                    currentUnlockIndex = bonus.index;
+                    Debug.Log("set bonus " + currentUnlockIndex);
+                    BonusManager.instance.UnlockBonusFromIndex(currentUnlockIndex);
+                    lotteryChest.Bonus = bonus.unlockObject;
                 }
             }
         }
