@@ -30,6 +30,7 @@ namespace com.vidcoin.sdkandroid.extensions
         VCUnityBridge callback;
         string playing;
         Coroutine playRoutine;
+        bool verbose;
 
         public static VidCoin getInstance()
         {
@@ -49,6 +50,12 @@ namespace com.vidcoin.sdkandroid.extensions
         public void setVidCoinCallBack(VCUnityBridge callback)
         {
             this.callback = callback;
+        }
+
+        public void setVerboseTag(bool verbose)
+        {
+            this.verbose = verbose;
+            Debug.Log("[VidCoin] verbose " + this.verbose);
         }
 
         public bool videoIsAvailableForPlacement(string placementCode)
@@ -110,11 +117,22 @@ namespace com.vidcoin.unitybridge
     public class VCUnityBridge
     {
         public static VCUnityBridge INSTANCE;
+        static string userId;
+        static string birthYear;
+        static string gender;
 
         public static void InitializeInstance()
         {
             if (INSTANCE == null)
                 INSTANCE = new VCUnityBridge();
+        }
+
+        public static void UpdateUserInfos(string userId, string birthYear, string gender)
+        {
+            VCUnityBridge.userId = userId;
+            VCUnityBridge.birthYear = birthYear;
+            VCUnityBridge.gender = gender;
+            Debug.Log("[VidCoin] user " + VCUnityBridge.userId + ", born " + VCUnityBridge.birthYear + ", gender " + VCUnityBridge.gender);
         }
 
         internal void Send(List<Action> handlers)

@@ -139,9 +139,13 @@ public static class DalmevanSauce
         TenjinWrapper.TrackTenjinCustomEvent("game_started");
     }
 
+    /// <summary>
+    /// Counts the game towards the next interstitial.
+    /// </summary>
     public static void OnGameFinished(float score)
     {
         DalmevanLog.Log(TAG, "OnGameFinished, score: " + score);
         TenjinWrapper.TrackTenjinCustomEvent("game_finished");
+        DalmevanAds.OnGamePlayed();
     }
 }
