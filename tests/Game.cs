@@ -65,12 +65,16 @@ namespace Tests
             return string.Join("\n", commands.Select(Commands.Run)).Trim();
         }
 
-        /// <summary>Starts with the first tool, after that much time away, and lets the offline check run.</summary>
+        /// <summary>
+        /// Starts with the first tool, after that much time away, and lets the offline check run.
+        /// The save drops the fraction of a second and the start takes real time, so the time is
+        /// saved a second short: the check then finds it within a second of what was asked.
+        /// </summary>
         public static void Away(TimeSpan time)
         {
             Reset();
             PlayerPrefs.SetInt(BonusManager.PLAYER_PREFS_BONUS_LEVEL + 100, 1);
-            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, (DateTime.UtcNow - time).ToString());
+            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, (DateTime.UtcNow - time + TimeSpan.FromSeconds(1)).ToString());
             Start();
             Do("wait 1");
         }
