@@ -56,6 +56,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ALotteryToolWonOnAChanceIsAlwaysTheOneUnlocked()
+        {
+            Reset();
+            PlayerPrefs.SetInt("level", 2);
+            PlayerPrefs.SetInt(BonusManager.PLAYER_PREFS_BONUS_LEVEL + 100, 1);
+            PlayerPrefs.SetInt(BonusManager.PLAYER_PREFS_BONUS_LEVEL + 101, 1);
+            Start();
+            BonusParameter.BonusParam tool = BonusManager.instance.GetNextBonus();
+            LotteryChest chest = Manager.LotteryChests[0];
+            for (int pick = 0; pick < 200; pick++)
+            {
+                tool.level = 0;
+                chest.Reset();
+                Manager.ShowLottery();
+                long coins = Coins, diamonds = Diamonds;
+                chest.Hit();
+                Assert.True(tool.level == 1 ? chest.Bonus == tool.unlockObject : Coins > coins || Diamonds > diamonds);
+            }
+        }
+
+        [Fact]
         public void TheProgressBarAddsTheShareOfTheBlockToTheBlocksDone()
         {
             Reset();
@@ -123,7 +144,7 @@ namespace Tests
             DalmevanAds.OnGamePlayed();
             DalmevanSauce.ShowInterstitial(() => completed++);
             Assert.Equal(1, completed);
-            DalmevanAds.OnGamePlayed();
+            DalmevanSauce.OnGameFinished(0);
             DalmevanSauce.ShowInterstitial(() => completed++);
             Assert.Equal(1, completed);
             Do("wait 4");
@@ -165,6 +186,16 @@ namespace Tests
             video.onRewardedVideoExpired();
             Assert.Equal(1, failed);
             Assert.Equal(2, Log.ToString().Split('\n').Count(line => line.EndsWith("- Fetch")));
+        }
+
+        [Fact]
+        public void TheVidCoinBridgeSetsTheSdksVerboseTagAndTheUsersInfos()
+        {
+            Fresh();
+            VidCoinAndroid.SetVerboseTag(true);
+            VidCoinAndroid.UpdateUserDictionary(new Dictionary<string, string> { { "userGameId", "player-1" }, { "birthYear", "1990" } });
+            Assert.Contains("[VidCoin] verbose True", Log.ToString());
+            Assert.Contains("[VidCoin] user player-1, born 1990, gender ", Log.ToString());
         }
 
         [Fact]
