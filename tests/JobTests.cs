@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using AppodealAds.Unity.Api;
+using Dalmevan.Sauce.Internal.Ads;
+using Dalmevan.Sauce.Internal.Ads.VidCoinMediation;
 using OriginalGame;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -270,11 +272,20 @@ namespace Tests
             Assert.Contains("[VidCoin] view will appear", Log.ToString());
             Do("close-ad");
             Assert.False(Manager.BigBonus);
+            // Another placement's instance hears the same events but is not paid for this video.
+            bool? other = null;
+            new VidcoinRewardedVideo("other-placement").OnComplete = complete => other = complete;
             Do("click BigBonusButton", "wait 4");
             Assert.True(Manager.BigBonus);
+            Assert.Null(other);
 
             Assert.Equal(string.Empty, Do("click-banner"));
             Assert.Contains("banner_click", Tenjin.sentEvents);
+            // A hide before the SDK reports the banner shown still hides it.
+            Appodeal.setBannerCallbacks(null);
+            DalmevanAds.ShowBanner();
+            DalmevanAds.HideBanner();
+            Assert.False(Appodeal.bannerShowing);
 
             Do("click SmallBonusButton", "wait 1");
             Assert.Contains("[Appodeal] interstitial shown", Log.ToString());

@@ -175,7 +175,7 @@ namespace Tests
             {
                 vidcoin.OnComplete = results.Add;
                 foreach (Action<Dictionary<string, object>> handler in VidCoin.OnViewDidDisappear.ToList())
-                    handler(new Dictionary<string, object> { { "statusCode", status } });
+                    handler(new Dictionary<string, object> { { "placementCode", "placement" }, { "statusCode", status } });
             }
             Assert.Equal(new[] { false, true, false, false }, results);
 

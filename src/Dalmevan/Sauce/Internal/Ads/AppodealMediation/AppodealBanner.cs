@@ -19,13 +19,15 @@ namespace Dalmevan.Sauce.Internal.Ads.AppodealMediation
         {
             base.Show();
 
-            // _shown is cleared on every Show and set again only by onBannerShown. A Hide before
-            // that callback cancels the pending show instead of hiding.
+            // _shown is cleared on every Show and set again once the SDK is asked to show, so a
+            // Hide before onBannerShown still hides; while the banner waits for a load, a Hide
+            // cancels the pending show instead.
             _shown = false;
 
             if (Appodeal.isLoaded(Appodeal.BANNER_BOTTOM))
             {
                 Appodeal.show(Appodeal.BANNER_BOTTOM);
+                _shown = true;
             }
             else
             {

@@ -60,6 +60,10 @@ namespace Dalmevan.Sauce.Internal.Ads.VidCoinMediation
 
 	    private void OnViewDidDisappear(Dictionary<string, object> viewInfo)
 	    {
+		    // Every instance's handler is on the static list: only this placement's view is its own.
+		    if ((string) viewInfo["placementCode"] != _adUnit)
+			    return;
+
 		    // Only success grants the reward; error and cancel just close. Any other status code
 		    // throws, so the close callback below is skipped.
 		    switch ((VidCoin.VCStatusCode) viewInfo["statusCode"])
