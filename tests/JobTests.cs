@@ -125,7 +125,8 @@ namespace Tests
             Reset();
             PlayerPrefs.SetInt("cubeForLevel", 5);
             Start();
-            Do("wait 1", "click LevelUpButton", "click SuperLevelUpPopUpButton", "wait 4");
+            // The video takes the app to the background: the triple reward alone is paid.
+            Do("wait 1", "click LevelUpButton", "click SuperLevelUpPopUpButton", "pause", "resume", "wait 4");
             Assert.Equal(600, Coins);
         }
 
@@ -178,6 +179,16 @@ namespace Tests
             Assert.False(PlayerPrefs.HasKey(PassiveGeneration.PLAYER_PREFS_LAST_ACTION));
             Do("pause");
             Assert.True(PlayerPrefs.HasKey(PassiveGeneration.PLAYER_PREFS_LAST_ACTION));
+            // Back within a minute: no reward, and the next pause saves its own time.
+            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, (DateTime.UtcNow - TimeSpan.FromSeconds(30)).ToString());
+            Do("resume", "pause");
+            Assert.False(Shown("RewardPopUp"));
+            Assert.True(PassiveGeneration.instance.GetElapsedTime().TotalSeconds < 5);
+            // Back after an hour: focus and unpause both fire, and the hour breaks its 14 blocks once.
+            int blocks = Manager.CubeForLevel;
+            PlayerPrefs.SetString(PassiveGeneration.PLAYER_PREFS_LAST_ACTION, (DateTime.UtcNow - TimeSpan.FromHours(1)).ToString());
+            Do("resume");
+            Assert.Equal(blocks + 14, Manager.CubeForLevel);
 
             Away(TimeSpan.FromHours(1));
             int cubes = Cubes();
@@ -238,7 +249,7 @@ namespace Tests
             Assert.Equal(5, Diamonds);
             Assert.True(Shown("TimeWarpPopUp"));
             long warp = (long)Math.Ceiling(PassiveGeneration.instance.GetIncomePerSecond() * 3600);
-            Assert.Equal(2 + warp, Coins);
+            Assert.Equal(2 + warp * BonusManager.instance.NoBoosterCubeValue, Coins);
             Do("click TimeWarpCloseButton");
             Assert.False(Manager.ShowingReward);
         }

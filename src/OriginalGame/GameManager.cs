@@ -935,6 +935,8 @@ namespace OriginalGame
             UIManager.instance.LevelUpPopUpButton.interactable = false;
             UIManager.instance.SuperLevelUpPopUpButton.interactable = false;
             PassiveGeneration.instance.CanShowPopUp = false;
+            // From here the ad's callback gives the reward, not a pause or focus loss.
+            givingLevelUpReward = false;
 
             if (super)
                 DalmevanSauce.ShowRewardedVideo(tripleReward);
@@ -1030,8 +1032,8 @@ namespace OriginalGame
             }
 
             // If the app loses focus or pauses while the level-up popup is up, the plain reward is
-            // given so it is not lost. Both handlers can fire for one backgrounding, which would
-            // call SimpleReward twice.
+            // given so it is not lost. SimpleReward clears givingLevelUpReward, so the second
+            // handler of one backgrounding gives nothing.
             if (!givingLevelUpReward)
                 return;
 
@@ -1065,7 +1067,9 @@ namespace OriginalGame
 
         public void UnlockNext()
         {
-            BonusManager.instance.UnlockBonusFromIndex(BonusManager.instance.GetNextBonus().index);
+            BonusParameter.BonusParam bonus = BonusManager.instance.GetNextBonus();
+            if (bonus != null)
+                BonusManager.instance.UnlockBonusFromIndex(bonus.index);
         }
 
 

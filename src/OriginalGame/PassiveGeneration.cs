@@ -59,7 +59,10 @@ namespace OriginalGame
 
 		public void LaunchDisplay()
 		{
-			DisplayCheck = StartCoroutine(CheckDisplay());
+			// Focus and unpause both fire on one resume: the check that the first launched serves
+			// both, until a pause or focus loss stops it.
+			if (DisplayCheck == null)
+				DisplayCheck = StartCoroutine(CheckDisplay());
 		}
 
 		public void DisplayReward()
@@ -76,9 +79,11 @@ namespace OriginalGame
 				return;
 			}
 
-			// Absences under one minute earn nothing.
+			// Absences under one minute earn nothing, and the next pause or focus loss saves a
+			// new timestamp.
 			if(GetElapsedTime().TotalSeconds < 60)
             {
+				rewardedInProgess = false;
 				return;
             }
 
@@ -132,8 +137,9 @@ namespace OriginalGame
 
 		public void TimeWarpReward(int hours)
         {
-			// Pays hours of passive income at once, e.g. 2 coins/s for 1 hour gives 7200.
-			long _reward = (long)Mathf.Ceil(GetIncomePerSecond() * hours * 3600f);
+			// Pays hours of passive income at once, e.g. 2 cubes/s for 1 hour at cube value 1 gives
+			// 7200, scaled by the cube value as the offline reward is.
+			long _reward = (long)Mathf.Ceil(GetIncomePerSecond() * hours * 3600f) * BonusManager.instance.NoBoosterCubeValue;
 			BonusManager.instance.coins += _reward;
 
 			UIManager.instance.ShowTimeWarp(_reward, hours);
@@ -205,7 +211,9 @@ namespace OriginalGame
 			else
 			{
 				SetLastTimeAsNow();
-				StopCoroutine(DisplayCheck);
+				if (DisplayCheck != null)
+					StopCoroutine(DisplayCheck);
+				DisplayCheck = null;
 			}
 		}
 
@@ -219,7 +227,9 @@ namespace OriginalGame
 			if (paused)
 			{
 				SetLastTimeAsNow();
-				StopCoroutine(DisplayCheck);
+				if (DisplayCheck != null)
+					StopCoroutine(DisplayCheck);
+				DisplayCheck = null;
 			}
 			else
 			{
