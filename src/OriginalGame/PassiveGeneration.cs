@@ -172,14 +172,14 @@ namespace OriginalGame
 			CanShowPopUp = false;
             UIManager.instance.RewardButton.interactable = false;
             UIManager.instance.SuperRewardButton.interactable = false;
-            DalmevanSauce.ShowRewardedVideo(GiveTripleReward);
+            DalmevanSauce.ShowRewardedVideo(GiveDoubleReward);
 		}
 
 		/// <summary>
 		/// Pays the base reward again on a completed video, so the total is doubled; GiveReward
 		/// always pays the base.
 		/// </summary>
-		private void GiveTripleReward(bool complete)
+		private void GiveDoubleReward(bool complete)
         {
 			if (complete)
 			{
@@ -190,7 +190,7 @@ namespace OriginalGame
 
 		}
 
-		private void GiveTripleReward()
+		private void GiveDoubleReward()
 		{
 			DalmevanSauce.TrackCustomEvent("Give double passive no RV");
 			BonusManager.instance.coins += _currentReward;
