@@ -440,7 +440,7 @@ namespace OriginalGame
                 // value is at least 5.
                 if (bonus.levelMaxToUnlock == level)
                 {
-                    if (UnityEngine.Random.Range(0, 100) < (float)cubeForLevel / ((float)GetCubeForLevel() - 1f) * 100)
+                    if (UnityEngine.Random.Range(0, 100) < cubeForLevel / (GetCubeForLevel() - 1f) * 100)
                     {
                         currentUnlockIndex = bonus.index;
                         BonusManager.instance.UnlockBonusFromIndex(currentUnlockIndex);
@@ -554,7 +554,7 @@ namespace OriginalGame
                 {
                     if (bonus.levelMaxToUnlock == level)
                     {
-                        if (UnityEngine.Random.Range(0, 100) < (float)cubeForLevel / ((float)GetCubeForLevel() - 1f) * 100)
+                        if (UnityEngine.Random.Range(0, 100) < cubeForLevel / (GetCubeForLevel() - 1f) * 100)
                         {
                             unlockReward = 0;
                         }
@@ -622,7 +622,7 @@ namespace OriginalGame
                 {
                     if (bonus.levelMaxToUnlock == level)
                     {
-                        if (UnityEngine.Random.Range(0, 100) < (float)cubeForLevel / ((float)GetCubeForLevel() - 1f) * 100)
+                        if (UnityEngine.Random.Range(0, 100) < cubeForLevel / (GetCubeForLevel() - 1f) * 100)
                         {
                             unlockReward = 0;
                         }
