@@ -98,8 +98,8 @@ namespace OriginalGame
 				RewardText.gameObject.SetActive(true);
                 RewardImage.gameObject.SetActive(true);
 
-                // Reward is size squared times (level + 1) times the cube value, divided by 4; the
-                // same expression is paid on the next line, so change both together.
+                // Reward is size squared times (level + 1) times the blocks the level needs, divided
+                // by 4; the same expression is paid on the next line, so change both together.
                 RewardText.text = (GameManager.instance.GetSizeForLevel(GameManager.instance.Level) * GameManager.instance.GetSizeForLevel(GameManager.instance.Level) * (GameManager.instance.Level + 1) * GameManager.instance.GetCubeForLevel() / 4).ToShortString();
                 BonusManager.instance.coins += (GameManager.instance.GetSizeForLevel(GameManager.instance.Level) * GameManager.instance.GetSizeForLevel(GameManager.instance.Level) * (GameManager.instance.Level + 1) * GameManager.instance.GetCubeForLevel() / 4);
 
